@@ -1,0 +1,527 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using Launcher;
+using Microsoft.FSharp.Collections;
+using Microsoft.FSharp.Control;
+using Microsoft.FSharp.Core;
+using OpenTK;
+using OpenTK.Graphics.OpenGL;
+
+namespace sample
+{
+	public class TexTure
+	{
+		/// <summary>
+		/// Creates one GL texture from an image file and returns its name; needs a current GL
+		/// context, so it can only run once the GLControl exists.
+		/// </summary>
+		public static int Load(string path)
+		{
+			int res = 0;
+			GL.GenTextures(1, out res);
+			var data = new Bitmap(path);
+			GL.BindTexture(TextureTarget.Texture2D, res);
+			// LockBits as Format32bppArgb puts the pixels in memory as B,G,R,A bytes on
+			// little-endian Windows, which is why the upload below names Bgra as the source
+			// format; changing either side alone swaps red and blue.
+			var data2 = data.LockBits(new Rectangle(0, 0, data.Width, data.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			// No mipmaps are uploaded, so the min filter must stay Linear; a mipmap min filter
+			// would leave the texture incomplete and it would sample as blank.
+			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, data2.Width, data2.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, data2.Scan0);
+			// The pixel data is only read by TexImage2D while the bits are locked; Scan0 must not
+			// be used after this unlock.
+			data.UnlockBits(data2);
+			// Filter settings apply to the texture bound just above, so they must come after the
+			// BindTexture call.
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
+			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
+			return res;
+		}
+		/// <summary>
+		/// Loads each path into its own texture in the same order, so texs[i] matches path[i];
+		/// Render indexes texs up to 6, so path needs at least seven entries.
+		/// </summary>
+		public static int[] Load(string[] path)
+		{
+			// One slot per path, filled with 0 until GenTextures writes each name; an empty path
+			// array gives an empty result.
+			int[] array = ArrayModule.Create<int>(path.Length, 0);
+			for (int i = 0; i < path.Length; i++)
+			{
+				GL.GenTextures(1, out array[i]);
+				var data = new Bitmap(path[i]);
+				GL.BindTexture(TextureTarget.Texture2D, array[i]);
+				var data2 = data.LockBits(new Rectangle(0, 0, data.Width, data.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, data2.Width, data2.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, data2.Scan0);
+				data.UnlockBits(data2);
+				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
+				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
+			}
+			return array;
+		}
+	}
+	public class loopForm : Form
+	{
+		internal Shape.Camera caram;
+		internal float offest;
+		internal double offestd;
+		internal GLControl glControl;
+		internal Shape.HLight light0;
+		internal Shape.HLight light1;
+		internal Shape.HLight light2;
+		internal Shape.HLight light3;
+		internal Shape.HLight light4;
+		internal Shape.HLight light5;
+		internal Shape.Cube cubeEnter;
+		internal Shape.Cube cubeParlor;
+		internal Shape.Cube cubeBalcony1;
+		internal Shape.Cube cubeBalcony2;
+		internal Shape.Cube cubeBalcony3;
+		internal Shape.Cube cubeKitchen;
+		internal Shape.Cube cubeBathroom;
+		internal Shape.Cube cubeGallery;
+		internal Shape.Cube cubeMasterBedroom;
+		internal Shape.Cube cubeSecondbedroom;
+		internal Shape.Cube cubeWall1;
+		internal Shape.Cube cubeWall2;
+		internal Shape.Cube cubeWall3;
+		internal Shape.Cube cubeWall4;
+		internal Shape.Cube cubeWall5;
+		internal Shape.Cube cubeWall6;
+		internal Shape.Cube cubeBathroom1;
+		internal Shape.Cube cubeBathroom2;
+		internal Shape.Cube cubeFence1;
+		internal Shape.Cube cubeFence2;
+		internal Shape.Cube cubeFence3;
+		internal Shape.Cube cubeFence4;
+		internal Shape.Cube cubeWall7;
+		internal Shape.Cube cubeWall8;
+		internal Shape.Cube cubePillar;
+		internal Shape.Cube cubePillar2;
+		internal Shape.Sphere sphereHead;
+		internal Shape.Cube cubePeople;
+		internal Shape.Cube cubePeople1;
+		internal Vector2 oldMouseLocation;
+		internal int texture;
+		internal string[] path;
+		internal int[] texs;
+
+		/// <summary>
+		/// Sets up GL state once; textures must load here, before the first Render, because Render
+		/// reads texs unconditionally.
+		/// </summary>
+		protected override void OnLoad(EventArgs e)
+		{
+			// Hooks the application idle event so AIdle can keep rendering continuously rather
+			// than only on paint.
+			CommonExtensions.AddToObservable<EventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new EventBinder.AddIdleHandler(), new EventBinder.RemoveIdleHandler(), new EventBinder.EventHandlerFactory()), new EventBinder.IdleInvoker(this));
+			GL.ClearColor(Color.MidnightBlue);
+			GL.Enable(EnableCap.Texture2D);
+			GL.Enable(EnableCap.DepthTest);
+			GL.EnableClientState(ArrayCap.VertexArray);
+			GL.EnableClientState(ArrayCap.TextureCoordArray);
+			GL.Hint(HintTarget.PerspectiveCorrectionHint, HintMode.Nicest);
+			this.texs = TexTure.Load(this.path);
+			// Places the camera at a starting height of 1.7 units, roughly eye level above the
+			// floor at y = 0.
+			this.caram.Transelt(0.4, 1.7, 0.0);
+			GL.PolygonMode(MaterialFace.Front, PolygonMode.Fill);
+			GL.Enable(EnableCap.Lighting);
+			GL.LightModel(LightModelParameter.LightModelAmbient, new float[]
+			{
+				0.3f,
+				0.3f,
+				0.3f,
+				1f
+			});
+			// 33274 is GL_SEPARATE_SPECULAR_COLOR, so specular highlights are added after
+			// texturing instead of being tinted by the texture.
+			GL.LightModel(LightModelParameter.LightModelColorControl, 33274);
+			// A w of 0 makes light0 directional; the lights below use w = 1 and so are positional
+			// points at (0.5, 3, 0.5).
+			this.light0.bq = new float[] { 20f, 20f, 20f, 0f };
+			this.light0.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light0.bx = true;
+			this.light0.Light();
+			// Each further light starts as a copy of light0 and then overrides its position and
+			// colour before being applied.
+			this.light1 = this.light0.Copy(LightName.Light1);
+			this.light1.bq = new float[] { 0.5f, 3f, 0.5f, 1f };
+			this.light1.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light1.Light();
+			this.light2 = this.light0.Copy(LightName.Light2);
+			this.light2.bq = new float[] { 0.5f, 3f, 0.5f, 1f };
+			this.light2.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light2.Light();
+			this.light3 = this.light0.Copy(LightName.Light3);
+			this.light3.bq = new float[] { 0.5f, 3f, 0.5f, 1f };
+			this.light3.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light3.Light();
+		}
+		protected override void OnClosing(CancelEventArgs e)
+		{
+			base.OnClosing(e);
+		}
+		public void resize(EventArgs e)
+		{
+			GL.Viewport(0, 0, this.glControl.ClientSize.Width, this.glControl.ClientSize.Height);
+			// Field of view is pi/2 (90 degrees) with the far plane at 30 units, enough for the
+			// plan's largest z of about 12; a zero-height control would divide by zero here.
+			var perspective = Matrix4.CreatePerspectiveFieldOfView(1.5707964f, (float)this.glControl.ClientSize.Width / (float)this.glControl.ClientSize.Height, 0.1f, 30f);
+			GL.MatrixMode(MatrixMode.Projection);
+			GL.LoadMatrix(ref perspective);
+		}
+		public void paint(PaintEventArgs e)
+		{
+			this.Render.Invoke(null);
+		}
+		public void AIdle(EventArgs e)
+		{
+			// Renders repeatedly while no window messages are waiting, returning as soon as input
+			// arrives so the UI stays responsive.
+			while (this.glControl.IsIdle)
+			{
+				this.Render.Invoke(null);
+			}
+		}
+		public void MouseDownv(MouseEventArgs e)
+		{
+			if (e.Button == System.Windows.Forms.MouseButtons.Right)
+			{
+				// A zero stored location means no previous sample, so the first right-drag event
+				// only records the position instead of rotating by a jump.
+				if (!(this.oldMouseLocation != OpenTK.Vector2.Zero))
+				{
+					this.oldMouseLocation = new OpenTK.Vector2((float)e.X, (float)e.Y);
+				}
+				else
+				{
+					// Rotation scales the pixel delta by offest and 0.1; for example, a 20-pixel
+					// move with offest 1 turns the camera by 2 units.
+					float dx = ((float)e.X - this.oldMouseLocation.X) * this.offest * 0.1f;
+					// Y is negated so dragging the mouse up tilts the view up.
+					float y = ((float)e.Y - this.oldMouseLocation.Y) * this.offest * -0.1f;
+					this.caram.Rotate(dx, y);
+				}
+			}
+			// Always records the latest position, even for other buttons, so the next right-button
+			// delta is measured from here.
+			this.oldMouseLocation = new OpenTK.Vector2((float)e.X, (float)e.Y);
+		}
+		public void KeyDown(KeyEventArgs e)
+		{
+			System.Windows.Forms.Keys keyCode = e.KeyCode;
+			switch (keyCode)
+			{
+			case System.Windows.Forms.Keys.Space:
+				if (e.Shift)
+				{
+					this.caram.Transelt(0.0, -1.0 * this.offestd, 0.0);
+					return;
+				}
+				this.caram.Transelt(0.0, 1.0 * this.offestd, 0.0);
+				return;
+			case System.Windows.Forms.Keys.D:
+				this.caram.Transelt(0.0, 0.0, -1.0 * this.offestd);
+				return;
+			case System.Windows.Forms.Keys.E:
+				this.caram.Transelt(0.0, 0.0, 1.0 * this.offestd);
+				return;
+			case System.Windows.Forms.Keys.F:
+				this.caram.Transelt(-1.0 * this.offestd, 0.0, 0.0);
+				return;
+			case System.Windows.Forms.Keys.S:
+				this.caram.Transelt(1.0 * this.offestd, 0.0, 0.0);
+				return;
+			case System.Windows.Forms.Keys.V:
+				// Adding pi turns the view around so the third-person camera faces the figure from
+				// behind when toggled.
+				this.caram.xangle += 3.1415926535897931;
+				this.caram.bThree = !this.caram.bThree;
+				return;
+			case System.Windows.Forms.Keys.Add:
+				// Zoom changes by 0.1 per key press; no bound is applied here, so any limit lies
+				// in the Length setter.
+				this.caram.Length = this.caram.length + 0.1;
+				return;
+			case System.Windows.Forms.Keys.Subtract:
+				this.caram.Length = this.caram.length - 0.1;
+				return;
+			default:
+				return;
+			}
+		}
+		[System.Runtime.CompilerServices.IndexerName("UIValue")]
+		public float this[TextBox text]
+		{
+			get
+			{
+				// Text that cannot be parsed yields 0 rather than throwing.
+				float value = 0f;
+				float.TryParse(text.Text, out value);
+				return value;
+			}
+			set
+			{
+				text.Text = value.ToString();
+			}
+		}
+		public FSharpFunc<Unit, Unit> Render
+		{
+			get
+			{
+				// Both colour and depth must be cleared each frame, since depth testing is enabled
+				// in OnLoad.
+				GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
+				GL.MatrixMode(MatrixMode.Modelview);
+				// The view matrix is loaded fresh each frame, so every draw below is placed
+				// relative to the current camera.
+				var lookAt = Matrix4.LookAt(this.caram.Eye, this.caram.Target, Vector3.UnitY);
+				GL.LoadMatrix(ref lookAt);
+				// The figure is drawn only in third-person mode, under its own pushed matrix so
+				// its translate and rotate do not move the rooms.
+				if (this.caram.bThree)
+				{
+					GL.PushMatrix();
+					GL.Translate(this.caram.People);
+					// Converts the camera yaw from radians to degrees, offset by a quarter turn so
+					// the figure faces along the view direction.
+					GL.Rotate((float)(-(this.caram.xangle + 1.5707963267948966) * 180.0 / 3.1415926535897931), OpenTK.Vector3.UnitY);
+					this.DrawCube(this.cubePeople, 0f, 0f, 0f, new Tuple<int, int, bool>[]
+					{
+						new Tuple<int, int, bool>(0, this.texs[0], true),
+						new Tuple<int, int, bool>(2, this.texs[0], true),
+						new Tuple<int, int, bool>(4, this.texs[0], true),
+						new Tuple<int, int, bool>(5, this.texs[6], true)
+					});
+					this.DrawCube(this.cubePeople1, 0.1f, -0.1f, 0f, new Tuple<int, int, bool>[]
+					{
+						new Tuple<int, int, bool>(0, this.texs[0], true),
+						new Tuple<int, int, bool>(2, this.texs[0], true),
+						new Tuple<int, int, bool>(4, this.texs[0], true),
+						new Tuple<int, int, bool>(5, this.texs[2], true)
+					});
+					// The head gets a nested push so its offset is undone before the outer figure
+					// matrix is popped.
+					GL.PushMatrix();
+					GL.Translate(0.1f, 0.15f, 0f);
+					((Shape.Drawable)this.sphereHead).Draw();
+					GL.PopMatrix();
+					GL.PopMatrix();
+				}
+				// Floors come first: face index 1 of each room cube with that room's texture.
+				this.DrawCube(this.cubeEnter, 0f, 0f, 0f, 1, this.texs[2], null);
+				this.DrawCube(this.cubeParlor, 0f, 0f, 1.8f, 1, this.texs[2], null);
+				this.DrawCube(this.cubeBalcony1, 0f, 0f, 8.1f, 1, this.texs[3], null);
+				this.DrawCube(this.cubeBalcony2, 2.3f, 0f, 10f, 1, this.texs[3], null);
+				this.DrawCube(this.cubeBalcony3, 3.9f, 0f, 9f, 1, this.texs[3], null);
+				this.DrawCube(this.cubeKitchen, 1.5f, 0f, 0f, 1, this.texs[5], null);
+				this.DrawCube(this.cubeBathroom, 3.9f, 0f, 1.8f, 1, this.texs[5], null);
+				this.DrawCube(this.cubeGallery, 3.9f, 0f, 3.9f, 1, this.texs[2], null);
+				this.DrawCube(this.cubeMasterBedroom, 3.9f, 0f, 5.1f, 1, this.texs[6], null);
+				this.DrawCube(this.cubeSecondbedroom, 6f, 0f, 1.8f, 1, this.texs[6], null);
+				// Wall cubes pass per-face entries of face index, texture and flag; faces 1 and 3
+				// are left out of these lists.
+				this.DrawCube(this.cubeWall1, 0f, 0f, 0f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall2, 1.5f, 0f, 0f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[4], false),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall3, 1.5f, 0f, 0f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[4], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall4, 6f, 0f, 0f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall5, 6f, 0f, 1.8f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall6, 9f, 0f, 1.8f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				// cubeWall6 is reused at several positions; changing its size moves all three
+				// walls.
+				this.DrawCube(this.cubeWall6, 7.5f, 0f, 5.1f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall6, 3.9f, 0f, 5.1f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[1], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall7, 3.9f, 0f, 9f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeWall8, 5.5f, 0f, 9f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeBathroom1, 3.9f, 0f, 1.8f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[5], true),
+					new Tuple<int, int, bool>(2, this.texs[2], true),
+					new Tuple<int, int, bool>(4, this.texs[4], true),
+					new Tuple<int, int, bool>(5, this.texs[0], false)
+				});
+				this.DrawCube(this.cubeBathroom2, 3.9f, 0f, 1.8f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[5], false),
+					new Tuple<int, int, bool>(4, this.texs[1], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeBathroom2, 6f, 0f, 1.8f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[5], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeFence1, 0f, 1f, 8.1f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeFence2, 0f, 1f, 10f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeFence3, 2.3f, 1f, 10f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubeFence4, 2.3f, 1f, 12.1f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubePillar, 2.3f, 0f, 12f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubePillar, 2.3f, 0f, 9.9f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				this.DrawCube(this.cubePillar2, 0f, 0f, 9.9f, new Tuple<int, int, bool>[]
+				{
+					new Tuple<int, int, bool>(0, this.texs[0], true),
+					new Tuple<int, int, bool>(2, this.texs[0], true),
+					new Tuple<int, int, bool>(4, this.texs[0], true),
+					new Tuple<int, int, bool>(5, this.texs[0], true)
+				});
+				// The ceiling layer is the same room cubes raised 3 units, drawing face 3 with the
+				// bAll flag set.
+				GL.PushMatrix();
+				GL.Translate(0f, 3f, 0f);
+				this.DrawCube(this.cubeEnter, 0f, 0f, 0f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeParlor, 0f, 0f, 1.8f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeBalcony1, 0f, 0f, 8.1f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeBalcony2, 2.3f, 0f, 10f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeBalcony3, 3.9f, 0f, 9f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeKitchen, 1.5f, 0f, 0f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeBathroom, 3.9f, 0f, 1.8f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeGallery, 3.9f, 0f, 3.9f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeMasterBedroom, 3.9f, 0f, 5.1f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				this.DrawCube(this.cubeSecondbedroom, 6f, 0f, 1.8f, 3, this.texs[0], FSharpOption<bool>.Some(true));
+				GL.PopMatrix();
+				// Swapping shows the finished frame; any drawing after this line would land in the
+				// next frame.
+				this.glControl.SwapBuffers();
+				return new EventBinder.UnitCallback();
+			}
+		}
+		public void DrawCube(Shape.Cube cube, float x, float y, float z, int index, int id, [OptionalArgument] FSharpOption<bool> bAll)
+		{
+			// A missing bAll means false.
+			bool all = Operators.DefaultArg<bool>(bAll, false);
+			GL.PushMatrix();
+			GL.Translate(x, y, z);
+			cube.DrawTexTure(index, id, FSharpOption<bool>.Some(all));
+			GL.PopMatrix();
+		}
+		public void DrawCube(Shape.Cube cube, float x, float y, float z, Tuple<int, int, bool>[] its)
+		{
+			GL.PushMatrix();
+			GL.Translate(x, y, z);
+			cube.DrawTexTure(its);
+			GL.PopMatrix();
+		}
+		public void DrawCube(Shape.Cube cube, Vector3 pos)
+		{
+			this.DrawCube(cube, pos, cube.Index);
+		}
+		public void DrawCube(Shape.Cube cube, float x, float y, float z)
+		{
+			this.DrawCube(cube, new Vector3(x, y, z), cube.Index);
+		}
+		/// <summary>
+		/// Overwrites cube.Index before drawing, so the cube keeps that index for later draws as
+		/// well.
+		/// </summary>
+		public void DrawCube(Shape.Cube cube, Vector3 pos, int ind)
+		{
+			GL.PushMatrix();
+			cube.Index = ind;
+			GL.Translate(pos);
+			((Shape.Drawable)cube).Draw();
+			GL.PopMatrix();
+		}
+	}
+}
