@@ -109,6 +109,71 @@ namespace sample
 		internal int[] texs;
 
 		/// <summary>
+		/// Gives the form its GL control, binds the control's events to this form's handlers and
+		/// builds the camera, light0 and every piece of the plan.
+		/// </summary>
+		public loopForm()
+		{
+			this.glControl = new GLControl();
+			// GLControl holds back a resize until its context exists and raises it then, so binding
+			// Resize before the control is docked puts the projection in force before the first
+			// frame.
+			CommonExtensions.AddToObservable<EventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new EventBinder.AddResizeHandler(this.glControl), new EventBinder.RemoveResizeHandler(this.glControl), new EventBinder.ResizeHandlerFactory()), new EventBinder.ResizeArgsInvoker(this));
+			CommonExtensions.AddToObservable<PaintEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<PaintEventHandler, PaintEventArgs>(new EventBinder.AddPaintHandler(this.glControl), new EventBinder.RemovePaintHandler(this.glControl), new EventBinder.PaintHandlerFactory()), new EventBinder.PaintInvoker(this));
+			CommonExtensions.AddToObservable<KeyEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new EventBinder.AddKeyDownHandler(this.glControl), new EventBinder.RemoveKeyDownHandler(this.glControl), new EventBinder.KeyHandlerFactory()), new EventBinder.KeyDownInvoker(this));
+			CommonExtensions.AddToObservable<MouseEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseEventHandler, MouseEventArgs>(new EventBinder.AddMouseMoveHandler(this.glControl), new EventBinder.RemoveMouseMoveHandler(this.glControl), new EventBinder.MouseHandlerFactory()), new EventBinder.MouseDownInvoker(this));
+			this.glControl.Dock = DockStyle.Fill;
+			this.Controls.Add(this.glControl);
+			this.caram = new Shape.Camera();
+			// One drag pixel turns the camera by offest * 0.1 radians; one key press moves it by
+			// offestd units.
+			this.offest = 0.1f;
+			this.offestd = 0.1;
+			this.light0 = new Shape.HLight(LightName.Light0);
+			// Rooms are flat: Render draws face 1 as the floor at y 0 and face 3 as the ceiling
+			// at y 3. Each reaches to where its neighbour starts.
+			this.cubeEnter = new Shape.Cube(1.5f, 0f, 1.8f);
+			this.cubeParlor = new Shape.Cube(3.9f, 0f, 6.3f);
+			this.cubeBalcony1 = new Shape.Cube(2.3f, 0f, 1.9f);
+			this.cubeBalcony2 = new Shape.Cube(1.6f, 0f, 2.1f);
+			this.cubeBalcony3 = new Shape.Cube(3.6f, 0f, 1f);
+			this.cubeKitchen = new Shape.Cube(4.5f, 0f, 1.8f);
+			this.cubeBathroom = new Shape.Cube(2.1f, 0f, 2.1f);
+			this.cubeGallery = new Shape.Cube(2.1f, 0f, 1.2f);
+			this.cubeMasterBedroom = new Shape.Cube(3.6f, 0f, 3.9f);
+			this.cubeSecondbedroom = new Shape.Cube(3f, 0f, 3.3f);
+			// Walls are 3 high and 0.1 thick, running along X or Z from their low corner.
+			this.cubeWall1 = new Shape.Cube(0.1f, 3f, 8.1f);
+			this.cubeWall2 = new Shape.Cube(4.5f, 3f, 0.1f);
+			this.cubeWall3 = new Shape.Cube(0.1f, 3f, 1.8f);
+			this.cubeWall4 = new Shape.Cube(0.1f, 3f, 1.8f);
+			this.cubeWall5 = new Shape.Cube(3f, 3f, 0.1f);
+			this.cubeWall6 = new Shape.Cube(0.1f, 3f, 3.9f);
+			this.cubeWall7 = new Shape.Cube(1.6f, 3f, 0.1f);
+			this.cubeWall8 = new Shape.Cube(2f, 3f, 0.1f);
+			this.cubeBathroom1 = new Shape.Cube(2.1f, 3f, 0.1f);
+			this.cubeBathroom2 = new Shape.Cube(0.1f, 3f, 2.1f);
+			// Fences are rails along the balconies' edges, drawn at y 1.
+			this.cubeFence1 = new Shape.Cube(0.1f, 0.1f, 1.9f);
+			this.cubeFence2 = new Shape.Cube(2.3f, 0.1f, 0.1f);
+			this.cubeFence3 = new Shape.Cube(0.1f, 0.1f, 2.1f);
+			this.cubeFence4 = new Shape.Cube(1.6f, 0.1f, 0.1f);
+			this.cubePillar = new Shape.Cube(0.1f, 3f, 0.1f);
+			this.cubePillar2 = new Shape.Cube(0.1f, 1.1f, 0.1f);
+			// The third-person figure: a body, a leg below it and a head on top.
+			this.cubePeople = new Shape.Cube(0.2f, 0.1f, 0.1f);
+			this.cubePeople1 = new Shape.Cube(0.1f, 0.1f, 0.1f);
+			this.sphereHead = new Shape.Sphere(0.05f, 2);
+			// Render reads texs[0] to texs[6]; the images ship in the program's own folder.
+			string folder = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "textures");
+			this.path = new string[7];
+			for (int i = 0; i < this.path.Length; i++)
+			{
+				this.path[i] = System.IO.Path.Combine(folder, "tex" + i + ".png");
+			}
+		}
+
+		/// <summary>
 		/// Sets up GL state once; textures must load here, before the first Render, because Render
 		/// reads texs unconditionally.
 		/// </summary>
@@ -141,23 +206,23 @@ namespace sample
 			GL.LightModel(LightModelParameter.LightModelColorControl, 33274);
 			// A w of 0 makes light0 directional; the lights below use w = 1 and so are positional
 			// points at (0.5, 3, 0.5).
-			this.light0.bq = new float[] { 20f, 20f, 20f, 0f };
-			this.light0.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
-			this.light0.bx = true;
+			this.light0.Location = new float[] { 20f, 20f, 20f, 0f };
+			this.light0.Ambient = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light0.IsOpen = true;
 			this.light0.Light();
 			// Each further light starts as a copy of light0 and then overrides its position and
 			// colour before being applied.
 			this.light1 = this.light0.Copy(LightName.Light1);
-			this.light1.bq = new float[] { 0.5f, 3f, 0.5f, 1f };
-			this.light1.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light1.Location = new float[] { 0.5f, 3f, 0.5f, 1f };
+			this.light1.Ambient = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
 			this.light1.Light();
 			this.light2 = this.light0.Copy(LightName.Light2);
-			this.light2.bq = new float[] { 0.5f, 3f, 0.5f, 1f };
-			this.light2.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light2.Location = new float[] { 0.5f, 3f, 0.5f, 1f };
+			this.light2.Ambient = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
 			this.light2.Light();
 			this.light3 = this.light0.Copy(LightName.Light3);
-			this.light3.bq = new float[] { 0.5f, 3f, 0.5f, 1f };
-			this.light3.br = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
+			this.light3.Location = new float[] { 0.5f, 3f, 0.5f, 1f };
+			this.light3.Ambient = new float[] { 0.5f, 0.5f, 0.5f, 0.5f };
 			this.light3.Light();
 		}
 		protected override void OnClosing(CancelEventArgs e)

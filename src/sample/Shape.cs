@@ -91,8 +91,13 @@ public static partial class Shape
       return LanguagePrimitives.IntrinsicFunctions.TypeTestGeneric<Shape.Vertex>(obj) && this.Equals((Shape.Vertex) obj);
     }
   }
+  [CompilationMapping(SourceConstructFlags.ObjectType)]
+  public interface Drawable
+  {
+    void Draw();
+  }
   [Serializable, AbstractClass, CompilationMapping(SourceConstructFlags.ObjectType)]
-  public abstract class Primitive
+  public abstract class Primitive : Shape.Drawable
   {
     internal bool bCreate;
     internal int vertexBufferId;
@@ -171,6 +176,11 @@ public static partial class Shape
   {
     internal float radius;
     internal int levels;
+    public Sphere(float radius, int levels)
+    {
+      this.radius = radius;
+      this.levels = levels;
+    }
     public override void Draw()
     {
       // Lazy creation means the first Draw needs a current GL context.
@@ -242,6 +252,32 @@ public static partial class Shape
       // count.
       this.count = indices.Length;
       this.bCreate = true;
+    }
+    /// <summary>
+    /// Splits every triangle into four through Subdivide, levels times; with levels 0 the
+    /// vertices and indices come back as they are.
+    /// </summary>
+    public Tuple<Shape.Vertex[], int[]> Sub(Shape.Vertex[] vertices, int[] indices)
+    {
+      for (int level = 0; level < this.levels; level++)
+      {
+        List<Shape.Vertex> newVertices = new List<Shape.Vertex>();
+        List<int> newIndices = new List<int>();
+        for (int i = 0; i < indices.Length; i += 3)
+        {
+          Tuple<Shape.Vertex[], int[]> part = this.Subdivide(vertices[indices[i]], vertices[indices[i + 1]], vertices[indices[i + 2]]);
+          // The part's indices count from its own first vertex.
+          int offset = newVertices.Count;
+          newVertices.AddRange(part.Item1);
+          foreach (int index in part.Item2)
+          {
+            newIndices.Add(index + offset);
+          }
+        }
+        vertices = newVertices.ToArray();
+        indices = newIndices.ToArray();
+      }
+      return new Tuple<Shape.Vertex[], int[]>(vertices, indices);
     }
     public Shape.Vertex GetMidValue(Shape.Vertex first, Shape.Vertex second)
     {
@@ -322,6 +358,36 @@ public static partial class Shape
     internal Color color;
     internal Vector3[] vertices;
     internal int[] eArray;
+    /// <summary>
+    /// Corners centred on the cube's own origin: 0 to 1 runs along X, 0 to 3 along Y, 0 to 4
+    /// along Z, so corner 0 is the high one and an Index of 0 puts the low corner at the drawing
+    /// position.
+    /// </summary>
+    public Cube(float width, float height, float depth)
+    {
+      float x = width / 2f;
+      float y = height / 2f;
+      float z = depth / 2f;
+      this.vertices = new Vector3[]{
+				new Vector3(x, y, z),
+				new Vector3(-x, y, z),
+				new Vector3(-x, -y, z),
+				new Vector3(x, -y, z),
+				new Vector3(x, y, -z),
+				new Vector3(-x, y, -z),
+				new Vector3(-x, -y, -z),
+				new Vector3(x, -y, -z)
+			};
+      // Six ints a face in DrawTexTure's face order, since it draws face k from byte k * 24.
+      this.eArray = new int[]{
+				0, 1, 2, 0, 2, 3,
+				4, 5, 1, 4, 1, 0,
+				4, 0, 3, 4, 3, 7,
+				3, 2, 6, 3, 6, 7,
+				1, 5, 6, 1, 6, 2,
+				5, 4, 7, 5, 7, 6
+			};
+    }
     public int Index
     {
       get
@@ -593,6 +659,18 @@ public static partial class Shape
     internal double yangle;
     internal double xangle;
     internal bool bThree;
+    /// <summary>
+    /// Starts at the world origin in first person, level and facing +Z (xangle π/2), with the
+    /// third-person eye one unit from the figure.
+    /// </summary>
+    public Camera()
+    {
+      this.origin = Vector3.Zero;
+      this.length = 1.0;
+      this.yangle = 0.0;
+      this.xangle = 3.141592653589793 / 2.0;
+      this.bThree = false;
+    }
     public bool IsThree
     {
       get
@@ -898,6 +976,23 @@ public static partial class Shape
     internal float[] spotDirectionValues;
     internal float spotCutoffValue;
     internal bool lightOn;
+    /// <summary>
+    /// Starts with the values GL itself gives a light: only light0 has a white diffuse and
+    /// specular colour, every light points down -Z from (0, 0, 1) and starts switched off.
+    /// </summary>
+    public HLight(LightName index)
+    {
+      bool first = index == LightName.Light0;
+      this.lightIndex = index;
+      this.locationValues = new float[] { 0f, 0f, 1f, 0f };
+      this.ambientValues = new float[] { 0f, 0f, 0f, 1f };
+      this.diffuseValues = first ? new float[] { 1f, 1f, 1f, 1f } : new float[] { 0f, 0f, 0f, 1f };
+      this.specularValues = first ? new float[] { 1f, 1f, 1f, 1f } : new float[] { 0f, 0f, 0f, 1f };
+      this.spotEnabled = false;
+      this.spotDirectionValues = new float[] { 0f, 0f, -1f };
+      this.spotCutoffValue = 180f;
+      this.lightOn = false;
+    }
     public LightName Index
     {
       get
