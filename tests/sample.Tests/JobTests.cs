@@ -50,6 +50,7 @@ namespace sample.Tests
       using (loopForm form = Shown())
       {
         Assert.True(form.Visible);
+        Assert.True((form.caram.Origin - new Vector3(0.4f, 1.7f, 0f)).Length < 1e-5f);
         Assert.Equal(7, form.texs.Length);
         Assert.All(form.texs, t => Assert.True(GL.IsTexture(t)));
         Paint(form);
@@ -66,6 +67,114 @@ namespace sample.Tests
           }
         }
         Assert.True(other > pixels.Length / 8, other + " of " + pixels.Length / 4);
+      }
+    }
+
+    [Fact]
+    public void Resize_makes_the_viewport_follow_the_control()
+    {
+      using (loopForm form = Shown())
+      {
+        form.ClientSize = new Size(200, 120);
+        int[] viewport = new int[4];
+        GL.GetInteger(GetPName.Viewport, viewport);
+        Assert.Equal(new[] { 0, 0, 200, 120 }, viewport);
+      }
+    }
+
+    [Fact]
+    public void Walk_keys_move_the_camera_along_and_across_the_heading()
+    {
+      using (loopForm form = Shown())
+      {
+        form.caram.xangle = 0.5;
+        float step = (float)form.offestd, cos = (float)Math.Cos(0.5) * step, sin = (float)Math.Sin(0.5) * step;
+        var moves = new[]
+        {
+          Tuple.Create(Keys.E, new Vector3(cos, 0f, sin)),
+          Tuple.Create(Keys.D, new Vector3(-cos, 0f, -sin)),
+          Tuple.Create(Keys.S, new Vector3(sin, 0f, -cos)),
+          Tuple.Create(Keys.F, new Vector3(-sin, 0f, cos)),
+          Tuple.Create(Keys.Space, new Vector3(0f, step, 0f)),
+          Tuple.Create(Keys.Space | Keys.Shift, new Vector3(0f, -step, 0f)),
+        };
+        foreach (var move in moves)
+        {
+          Vector3 before = form.caram.Origin;
+          Key(form, move.Item1);
+          Vector3 delta = form.caram.Origin - before;
+          Assert.True((delta - move.Item2).Length < 1e-5f, move.Item1 + ": " + delta);
+        }
+      }
+    }
+
+    [Fact]
+    public void Look_turns_the_camera_on_a_right_drag_only()
+    {
+      using (loopForm form = Shown())
+      {
+        double x = form.caram.xangle, y = form.caram.yangle, turn = form.offest * 0.1;
+        Mouse(form, MouseButtons.Right, 10, 10);
+        Assert.Equal(x, form.caram.xangle);
+        Mouse(form, MouseButtons.Right, 30, 15);
+        Assert.Equal(x + 20 * turn, form.caram.xangle, 5);
+        Assert.Equal(y - 5 * turn, form.caram.yangle, 5);
+        Mouse(form, MouseButtons.Left, 100, 100);
+        Mouse(form, MouseButtons.None, 90, 100);
+        Assert.Equal(x + 20 * turn, form.caram.xangle, 5);
+        Mouse(form, MouseButtons.Right, 100, 100);
+        Assert.Equal(x + 30 * turn, form.caram.xangle, 5);
+      }
+    }
+
+    [Fact]
+    public void V_turns_half_round_switches_to_third_person_and_draws_the_figure()
+    {
+      using (loopForm form = Shown())
+      {
+        double heading = form.caram.xangle;
+        Paint(form);
+        Assert.False(form.sphereHead.IsCreate);
+        Key(form, Keys.V);
+        Assert.True(form.caram.bThree);
+        Assert.Equal(heading + Math.PI, form.caram.xangle, 10);
+        Assert.Equal(form.caram.Origin, form.caram.Target);
+        Paint(form);
+        Assert.True(form.sphereHead.IsCreate);
+        Assert.True(form.cubePeople.IsCreate);
+        Assert.True(form.cubePeople1.IsCreate);
+      }
+    }
+
+    [Fact]
+    public void Numpad_plus_and_minus_zoom_by_a_tenth_and_never_below_zero()
+    {
+      using (loopForm form = Shown())
+      {
+        double length = form.caram.Length;
+        Key(form, Keys.Add);
+        Assert.Equal(length + 0.1, form.caram.Length, 10);
+        Key(form, Keys.Subtract);
+        Key(form, Keys.Subtract);
+        Assert.Equal(length - 0.1, form.caram.Length, 10);
+        form.caram.Length = 0.05;
+        Key(form, Keys.Subtract);
+        Assert.Equal(0.1, form.caram.Length, 10);
+      }
+    }
+
+    [Fact]
+    public void UIValue_reads_a_number_gives_zero_for_text_and_writes_back()
+    {
+      using (loopForm form = new loopForm())
+      using (TextBox box = new TextBox())
+      {
+        box.Text = 2.5f.ToString();
+        Assert.Equal(2.5f, form[box]);
+        box.Text = "two";
+        Assert.Equal(0f, form[box]);
+        form[box] = 3.25f;
+        Assert.Equal(3.25f.ToString(), box.Text);
       }
     }
   }
