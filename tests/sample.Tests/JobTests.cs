@@ -50,7 +50,7 @@ namespace sample.Tests
       using (loopForm form = Shown())
       {
         Assert.True(form.Visible);
-        Assert.True((form.caram.Origin - new Vector3(0.4f, 1.7f, 0f)).Length < 1e-5f);
+        RuleTests.Near(new Vector3(0.4f, 1.7f, 0f), form.caram.Origin);
         Assert.Equal(7, form.texs.Length);
         Assert.All(form.texs, t => Assert.True(GL.IsTexture(t)));
         Paint(form);
@@ -102,8 +102,7 @@ namespace sample.Tests
         {
           Vector3 before = form.caram.Origin;
           Key(form, move.Item1);
-          Vector3 delta = form.caram.Origin - before;
-          Assert.True((delta - move.Item2).Length < 1e-5f, move.Item1 + ": " + delta);
+          RuleTests.Near(move.Item2, form.caram.Origin - before);
         }
       }
     }

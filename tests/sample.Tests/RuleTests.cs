@@ -14,7 +14,7 @@ namespace sample.Tests
   {
     const double Pi = Math.PI;
 
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).Length < 1e-5f, expected + " != " + actual);
+    internal static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).Length < 1e-5f, expected + " != " + actual);
 
     [Fact]
     public void Camera_wraps_the_heading_once_and_clamps_the_pitch()
