@@ -434,7 +434,8 @@ public static partial class Shape
     }
     public override void Draw()
     {
-      this.DrawTexTure(0, 0, FSharpOption<bool>.Some(false));
+      // All six faces, untextured; a face left out of the list would draw slot 0 again.
+      this.DrawTexTure(ArrayModule.Initialize<Tuple<int, int, bool>>(6, FSharpFunc<int, Tuple<int, int, bool>>.FromConverter(face => new Tuple<int, int, bool>(face, 0, false))));
     }
     /// <summary>
     /// An absent bAll counts as false.

@@ -122,6 +122,32 @@ namespace sample.Tests
     }
 
     [Fact]
+    public void Cube_draw_fills_every_face_and_not_face_zero_six_times()
+    {
+      using (loopForm form = JobTests.Shown())
+      {
+        int width = form.glControl.ClientSize.Width, height = form.glControl.ClientSize.Height;
+        GL.Disable(EnableCap.Lighting);
+        GL.Disable(EnableCap.Texture2D);
+        GL.ClearColor(Color.Black);
+        GL.Clear(ClearBufferMask.ColorBufferBit | ClearBufferMask.DepthBufferBit);
+        GL.MatrixMode(MatrixMode.Projection);
+        GL.LoadIdentity();
+        GL.Ortho(-1, 1, -1, 1, -10, 10);
+        // Looking straight down: face 0 (+Z) is seen edge on, face 1 (+Y) fills the middle.
+        GL.MatrixMode(MatrixMode.Modelview);
+        GL.LoadIdentity();
+        GL.Rotate(90f, Vector3.UnitX);
+        GL.Color3(Color.White);
+        form.DrawCube(new Shape.Cube(1f, 1f, 1f), -0.5f, -0.5f, -0.5f);
+        byte[] pixels = new byte[width * height * 4];
+        GL.ReadPixels(0, 0, width, height, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, pixels);
+        int lit = Enumerable.Range(0, width * height).Count(i => pixels[i * 4] > 0);
+        Assert.True(lit > width * height / 8, lit + " of " + width * height);
+      }
+    }
+
+    [Fact]
     public void Hlight_copy_takes_the_new_index_and_shares_its_arrays()
     {
       Shape.HLight light = new Shape.HLight(LightName.Light0);
