@@ -33,6 +33,7 @@ namespace sample
 			// The pixel data is only read by TexImage2D while the bits are locked; Scan0 must not
 			// be used after this unlock.
 			data.UnlockBits(data2);
+			data.Dispose();
 			// Filter settings apply to the texture bound just above, so they must come after the
 			// BindTexture call.
 			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
@@ -56,6 +57,7 @@ namespace sample
 				var data2 = data.LockBits(new Rectangle(0, 0, data.Width, data.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, data2.Width, data2.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, data2.Scan0);
 				data.UnlockBits(data2);
+				data.Dispose();
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
 			}

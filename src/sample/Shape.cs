@@ -285,7 +285,7 @@ public static partial class Shape
       // 0), the normal is about (0.707, 0.707, 0) and the position is that normal times r.
       Vector3 normal = Vector3.Normalize(Vector3.Lerp(first.Position, second.Position, 0.5f));
       Vector3 position = normal * this.radius;
-      Vector2 texCoord = Vector2.Normalize(Vector2.Lerp(first.TexCoord, second.TexCoord, 0.5f));
+      Vector2 texCoord = Vector2.Lerp(first.TexCoord, second.TexCoord, 0.5f);
       return new Shape.Vertex(texCoord, normal, position);
     }
     public Tuple<Shape.Vertex[], int[]> Subdivide(Shape.Vertex v1, Shape.Vertex v2, Shape.Vertex v3)
