@@ -54,20 +54,26 @@ namespace sample.Tests
         Assert.Equal(7, form.texs.Length);
         Assert.All(form.texs, t => Assert.True(GL.IsTexture(t)));
         Paint(form);
-        int width = form.glControl.ClientSize.Width, height = form.glControl.ClientSize.Height;
-        byte[] pixels = new byte[width * height * 4];
-        GL.ReadPixels(0, 0, width, height, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, pixels);
-        Color clear = Color.MidnightBlue;
-        int other = 0;
-        for (int i = 0; i < pixels.Length; i += 4)
-        {
-          if (pixels[i] != clear.R || pixels[i + 1] != clear.G || pixels[i + 2] != clear.B)
-          {
-            other++;
-          }
-        }
-        Assert.True(other > pixels.Length / 8, other + " of " + pixels.Length / 4);
+        int all = form.glControl.ClientSize.Width * form.glControl.ClientSize.Height, other = PixelsOtherThan(form, Color.MidnightBlue);
+        Assert.True(other > all / 2, other + " of " + all);
       }
+    }
+
+    /// <summary>Reads back the control's pixels and counts those that differ from clear.</summary>
+    internal static int PixelsOtherThan(loopForm form, Color clear)
+    {
+      int width = form.glControl.ClientSize.Width, height = form.glControl.ClientSize.Height;
+      byte[] pixels = new byte[width * height * 4];
+      GL.ReadPixels(0, 0, width, height, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, pixels);
+      int other = 0;
+      for (int i = 0; i < pixels.Length; i += 4)
+      {
+        if (pixels[i] != clear.R || pixels[i + 1] != clear.G || pixels[i + 2] != clear.B)
+        {
+          other++;
+        }
+      }
+      return other;
     }
 
     [Fact]

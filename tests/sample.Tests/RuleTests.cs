@@ -126,7 +126,7 @@ namespace sample.Tests
     {
       using (loopForm form = JobTests.Shown())
       {
-        int width = form.glControl.ClientSize.Width, height = form.glControl.ClientSize.Height;
+        int all = form.glControl.ClientSize.Width * form.glControl.ClientSize.Height;
         GL.Disable(EnableCap.Lighting);
         GL.Disable(EnableCap.Texture2D);
         GL.ClearColor(Color.Black);
@@ -140,10 +140,8 @@ namespace sample.Tests
         GL.Rotate(90f, Vector3.UnitX);
         GL.Color3(Color.White);
         form.DrawCube(new Shape.Cube(1f, 1f, 1f), -0.5f, -0.5f, -0.5f);
-        byte[] pixels = new byte[width * height * 4];
-        GL.ReadPixels(0, 0, width, height, OpenTK.Graphics.OpenGL.PixelFormat.Rgba, PixelType.UnsignedByte, pixels);
-        int lit = Enumerable.Range(0, width * height).Count(i => pixels[i * 4] > 0);
-        Assert.True(lit > width * height / 8, lit + " of " + width * height);
+        int lit = JobTests.PixelsOtherThan(form, Color.Black);
+        Assert.True(lit > all / 8, lit + " of " + all);
       }
     }
 
