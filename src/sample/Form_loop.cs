@@ -203,9 +203,9 @@ namespace sample
 				0.3f,
 				1f
 			});
-			// 33274 is GL_SEPARATE_SPECULAR_COLOR, so specular highlights are added after
+			// Separate specular colour: highlights are added after
 			// texturing instead of being tinted by the texture.
-			GL.LightModel(LightModelParameter.LightModelColorControl, 33274);
+			GL.LightModel(LightModelParameter.LightModelColorControl, (int)LightModelColorControl.SeparateSpecularColor);
 			// A w of 0 makes light0 directional; the lights below use w = 1 and so are positional
 			// points at (0.5, 3, 0.5).
 			this.light0.Location = new float[] { 20f, 20f, 20f, 0f };
@@ -236,7 +236,7 @@ namespace sample
 			GL.Viewport(0, 0, this.glControl.ClientSize.Width, this.glControl.ClientSize.Height);
 			// Field of view is pi/2 (90 degrees) with the far plane at 30 units, enough for the
 			// plan's largest z of about 12; a zero-height control would divide by zero here.
-			var perspective = Matrix4.CreatePerspectiveFieldOfView(1.5707964f, (float)this.glControl.ClientSize.Width / (float)this.glControl.ClientSize.Height, 0.1f, 30f);
+			var perspective = Matrix4.CreatePerspectiveFieldOfView(MathHelper.PiOver2, (float)this.glControl.ClientSize.Width / (float)this.glControl.ClientSize.Height, 0.1f, 30f);
 			GL.MatrixMode(MatrixMode.Projection);
 			GL.LoadMatrix(ref perspective);
 		}
@@ -305,7 +305,7 @@ namespace sample
 			case System.Windows.Forms.Keys.V:
 				// Adding pi turns the view around so the third-person camera faces the figure from
 				// behind when toggled.
-				this.caram.xangle += 3.1415926535897931;
+				this.caram.xangle += Math.PI;
 				this.caram.bThree = !this.caram.bThree;
 				return;
 			case System.Windows.Forms.Keys.Add:
@@ -355,7 +355,7 @@ namespace sample
 					GL.Translate(this.caram.People);
 					// Converts the camera yaw from radians to degrees, offset by a quarter turn so
 					// the figure faces along the view direction.
-					GL.Rotate((float)(-(this.caram.xangle + 1.5707963267948966) * 180.0 / 3.1415926535897931), OpenTK.Vector3.UnitY);
+					GL.Rotate((float)(-(this.caram.xangle + Math.PI / 2.0) * 180.0 / Math.PI), OpenTK.Vector3.UnitY);
 					this.DrawCube(this.cubePeople, 0f, 0f, 0f, new Tuple<int, int, bool>[]
 					{
 						new Tuple<int, int, bool>(0, this.texs[0], true),

@@ -245,7 +245,7 @@ public static partial class Shape
       GL.BufferData<Shape.Vertex>(BufferTarget.ArrayBuffer, new IntPtr(32 * vertices.Length), vertices, BufferUsageHint.StaticDraw);
       GL.GenBuffers(1, out indexBuffer);
       GL.BindBuffer(BufferTarget.ElementArrayBuffer, indexBuffer);
-      GL.BufferData<int>(BufferTarget.ElementArrayBuffer, new IntPtr(4 * indices.Length), indices, BufferUsageHint.StaticDraw);
+      GL.BufferData<int>(BufferTarget.ElementArrayBuffer, new IntPtr(sizeof(int) * indices.Length), indices, BufferUsageHint.StaticDraw);
       this.vertexBufferId = vertexBuffer;
       this.indexBufferId = indexBuffer;
       // This is the index count passed to DrawElements, three per triangle, not the triangle
@@ -417,13 +417,13 @@ public static partial class Shape
       GL.GenBuffers(1, out vertexBuffer);
       GL.BindBuffer(BufferTarget.ArrayBuffer, vertexBuffer);
       // Each Vector3 is 3 floats, 12 bytes, matching the V3f format in DrawTexTure.
-      GL.BufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(12 * this.vertices.Length), this.vertices, BufferUsageHint.StaticDraw);
+      GL.BufferData<Vector3>(BufferTarget.ArrayBuffer, new IntPtr(Vector3.SizeInBytes * this.vertices.Length), this.vertices, BufferUsageHint.StaticDraw);
       this.vertexBufferId = vertexBuffer;
       PrintfFormat<FSharpFunc<int, Unit>, TextWriter, Unit, Unit> format = new PrintfFormat<FSharpFunc<int, Unit>, TextWriter, Unit, Unit, int>("vID:%i");
       PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<int, Unit>>(Console.Out, format).Invoke(vertexBuffer);
       GL.GenBuffers(1, out indexBuffer);
       GL.BindBuffer(BufferTarget.ElementArrayBuffer, indexBuffer);
-      GL.BufferData<int>(BufferTarget.ElementArrayBuffer, new IntPtr(4 * this.eArray.Length), this.eArray, BufferUsageHint.StaticDraw);
+      GL.BufferData<int>(BufferTarget.ElementArrayBuffer, new IntPtr(sizeof(int) * this.eArray.Length), this.eArray, BufferUsageHint.StaticDraw);
       this.indexBufferId = indexBuffer;
       this.bCreate = true;
       // The seed comes from this object's hash, so the colour is fixed per instance for the
@@ -539,8 +539,8 @@ public static partial class Shape
     {
       GL.Enable(EnableCap.TextureGenS);
       GL.Enable(EnableCap.TextureGenT);
-      GL.TexGen(TextureCoordName.S, TextureGenParameter.TextureGenMode, 9217);
-      GL.TexGen(TextureCoordName.T, TextureGenParameter.TextureGenMode, 9217);
+      GL.TexGen(TextureCoordName.S, TextureGenParameter.TextureGenMode, (int)TextureGenMode.ObjectLinear);
+      GL.TexGen(TextureCoordName.T, TextureGenParameter.TextureGenMode, (int)TextureGenMode.ObjectLinear);
       float[] planeS = new float[]{
 				1f,
 				0f,
@@ -669,7 +669,7 @@ public static partial class Shape
       this.origin = Vector3.Zero;
       this.length = 1.0;
       this.yangle = 0.0;
-      this.xangle = 3.141592653589793 / 2.0;
+      this.xangle = Math.PI / 2.0;
       this.bThree = false;
     }
     public bool IsThree
@@ -683,7 +683,7 @@ public static partial class Shape
         // Every assignment turns the heading half a turn, even when the value is unchanged. In
         // third person the eye then sits behind the origin and the view keeps facing the same way.
         // This bypasses the XAngle wrap, so xangle may exceed 2π until the next Rotate.
-        this.xangle += 3.141592653589793;
+        this.xangle += Math.PI;
         this.bThree = value;
       }
     }
@@ -768,14 +768,14 @@ public static partial class Shape
       set
       {
         // Pitch is clamped to ±π/2 so the camera never flips over the top.
-        if (value > 3.141592653589793 / 2.0)
+        if (value > Math.PI / 2.0)
         {
-          this.yangle = 3.141592653589793 / 2.0;
+          this.yangle = Math.PI / 2.0;
           return;
         }
-        if (value < -(3.141592653589793) / 2.0)
+        if (value < -Math.PI / 2.0)
         {
-          this.yangle = -(3.141592653589793) / 2.0;
+          this.yangle = -Math.PI / 2.0;
           return;
         }
         this.yangle = value;
@@ -791,14 +791,14 @@ public static partial class Shape
       {
         // Wraps only once. 7.0 becomes about 0.717 and -0.5 becomes about 5.783, but a value above
         // 4π stays above 2π.
-        if (value > 2.0 * 3.141592653589793)
+        if (value > 2.0 * Math.PI)
         {
-          this.xangle = value - 2.0 * 3.141592653589793;
+          this.xangle = value - 2.0 * Math.PI;
           return;
         }
         if (value < 0.0)
         {
-          this.xangle = value + 2.0 * 3.141592653589793;
+          this.xangle = value + 2.0 * Math.PI;
           return;
         }
         this.xangle = value;
@@ -809,7 +809,7 @@ public static partial class Shape
       get
       {
         // A quarter turn ahead of the heading.
-        return this.xangle + 3.141592653589793 / 2.0;
+        return this.xangle + Math.PI / 2.0;
       }
     }
     public Vector3 Direction
