@@ -66,9 +66,9 @@ namespace sample
 	}
 	public class loopForm : Form
 	{
-		internal Shape.Camera caram;
-		internal float offest;
-		internal double offestd;
+		internal Shape.Camera camera;
+		internal float rotateStep;
+		internal double moveStep;
 		internal GLControl glControl;
 		internal Shape.HLight light0;
 		internal Shape.HLight light1;
@@ -126,11 +126,11 @@ namespace sample
 			CommonExtensions.AddToObservable<MouseEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseEventHandler, MouseEventArgs>(new EventBinder.AddMouseMoveHandler(this.glControl), new EventBinder.RemoveMouseMoveHandler(this.glControl), new EventBinder.MouseHandlerFactory()), new EventBinder.MouseDownInvoker(this));
 			this.glControl.Dock = DockStyle.Fill;
 			this.Controls.Add(this.glControl);
-			this.caram = new Shape.Camera();
-			// One drag pixel turns the camera by offest * 0.1 radians; one key press moves it by
-			// offestd units.
-			this.offest = 0.1f;
-			this.offestd = 0.1;
+			this.camera = new Shape.Camera();
+			// One drag pixel turns the camera by rotateStep * 0.1 radians; one key press moves it by
+			// moveStep units.
+			this.rotateStep = 0.1f;
+			this.moveStep = 0.1;
 			this.light0 = new Shape.HLight(LightName.Light0);
 			// Rooms are flat: Render draws face 1 as the floor at y 0 and face 3 as the ceiling
 			// at y 3. Each reaches to where its neighbour starts.
@@ -193,7 +193,7 @@ namespace sample
 			this.texs = TexTure.Load(this.path);
 			// Places the camera at a starting height of 1.7 units, roughly eye level above the
 			// floor at y = 0.
-			this.caram.Transelt(0.4, 1.7, 0.0);
+			this.camera.Translate(0.4, 1.7, 0.0);
 			GL.PolygonMode(MaterialFace.Front, PolygonMode.Fill);
 			GL.Enable(EnableCap.Lighting);
 			GL.LightModel(LightModelParameter.LightModelAmbient, new float[]
@@ -265,12 +265,12 @@ namespace sample
 				}
 				else
 				{
-					// Rotation scales the pixel delta by offest and 0.1; for example, a 20-pixel
-					// move with offest 1 turns the camera by 2 units.
-					float dx = ((float)e.X - this.oldMouseLocation.X) * this.offest * 0.1f;
+					// Rotation scales the pixel delta by rotateStep and 0.1; for example, a 20-pixel
+					// move with rotateStep 1 turns the camera by 2 units.
+					float dx = ((float)e.X - this.oldMouseLocation.X) * this.rotateStep * 0.1f;
 					// Y is negated so dragging the mouse up tilts the view up.
-					float y = ((float)e.Y - this.oldMouseLocation.Y) * this.offest * -0.1f;
-					this.caram.Rotate(dx, y);
+					float y = ((float)e.Y - this.oldMouseLocation.Y) * this.rotateStep * -0.1f;
+					this.camera.Rotate(dx, y);
 				}
 			}
 			// Always records the latest position, even for other buttons, so the next right-button
@@ -285,36 +285,36 @@ namespace sample
 			case System.Windows.Forms.Keys.Space:
 				if (e.Shift)
 				{
-					this.caram.Transelt(0.0, -1.0 * this.offestd, 0.0);
+					this.camera.Translate(0.0, -1.0 * this.moveStep, 0.0);
 					return;
 				}
-				this.caram.Transelt(0.0, 1.0 * this.offestd, 0.0);
+				this.camera.Translate(0.0, 1.0 * this.moveStep, 0.0);
 				return;
 			case System.Windows.Forms.Keys.D:
-				this.caram.Transelt(0.0, 0.0, -1.0 * this.offestd);
+				this.camera.Translate(0.0, 0.0, -1.0 * this.moveStep);
 				return;
 			case System.Windows.Forms.Keys.E:
-				this.caram.Transelt(0.0, 0.0, 1.0 * this.offestd);
+				this.camera.Translate(0.0, 0.0, 1.0 * this.moveStep);
 				return;
 			case System.Windows.Forms.Keys.F:
-				this.caram.Transelt(-1.0 * this.offestd, 0.0, 0.0);
+				this.camera.Translate(-1.0 * this.moveStep, 0.0, 0.0);
 				return;
 			case System.Windows.Forms.Keys.S:
-				this.caram.Transelt(1.0 * this.offestd, 0.0, 0.0);
+				this.camera.Translate(1.0 * this.moveStep, 0.0, 0.0);
 				return;
 			case System.Windows.Forms.Keys.V:
 				// Adding pi turns the view around so the third-person camera faces the figure from
 				// behind when toggled.
-				this.caram.xangle += Math.PI;
-				this.caram.bThree = !this.caram.bThree;
+				this.camera.xangle += Math.PI;
+				this.camera.bThree = !this.camera.bThree;
 				return;
 			case System.Windows.Forms.Keys.Add:
 				// Zoom changes by 0.1 per key press; no bound is applied here, so any limit lies
 				// in the Length setter.
-				this.caram.Length = this.caram.length + 0.1;
+				this.camera.Length = this.camera.length + 0.1;
 				return;
 			case System.Windows.Forms.Keys.Subtract:
-				this.caram.Length = this.caram.length - 0.1;
+				this.camera.Length = this.camera.length - 0.1;
 				return;
 			default:
 				return;
@@ -345,17 +345,17 @@ namespace sample
 				GL.MatrixMode(MatrixMode.Modelview);
 				// The view matrix is loaded fresh each frame, so every draw below is placed
 				// relative to the current camera.
-				var lookAt = Matrix4.LookAt(this.caram.Eye, this.caram.Target, Vector3.UnitY);
+				var lookAt = Matrix4.LookAt(this.camera.Eye, this.camera.Target, Vector3.UnitY);
 				GL.LoadMatrix(ref lookAt);
 				// The figure is drawn only in third-person mode, under its own pushed matrix so
 				// its translate and rotate do not move the rooms.
-				if (this.caram.bThree)
+				if (this.camera.bThree)
 				{
 					GL.PushMatrix();
-					GL.Translate(this.caram.People);
+					GL.Translate(this.camera.People);
 					// Converts the camera yaw from radians to degrees, offset by a quarter turn so
 					// the figure faces along the view direction.
-					GL.Rotate((float)(-(this.caram.xangle + Math.PI / 2.0) * 180.0 / Math.PI), OpenTK.Vector3.UnitY);
+					GL.Rotate((float)(-(this.camera.xangle + Math.PI / 2.0) * 180.0 / Math.PI), OpenTK.Vector3.UnitY);
 					this.DrawCube(this.cubePeople, 0f, 0f, 0f, new Tuple<int, int, bool>[]
 					{
 						new Tuple<int, int, bool>(0, this.texs[0], true),

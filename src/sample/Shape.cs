@@ -829,7 +829,7 @@ public static partial class Shape
         return new Vector3((float)(this.origin.X + horizontal * Math.Cos(this.xangle)), (float)(this.origin.Y + distance * Math.Sin(this.yangle)), (float)(this.origin.Z + horizontal * Math.Sin(this.xangle)));
       }
     }
-    public void Transelt(double x, double y, double z)
+    public void Translate(double x, double y, double z)
     {
       double sinX = Math.Sin(this.xangle);
       double cosX = Math.Cos(this.xangle);

@@ -50,7 +50,7 @@ namespace sample.Tests
       using (loopForm form = Shown())
       {
         Assert.True(form.Visible);
-        RuleTests.Near(new Vector3(0.4f, 1.7f, 0f), form.caram.Origin);
+        RuleTests.Near(new Vector3(0.4f, 1.7f, 0f), form.camera.Origin);
         Assert.Equal(7, form.texs.Length);
         Assert.All(form.texs, t => Assert.True(GL.IsTexture(t)));
         Paint(form);
@@ -93,8 +93,8 @@ namespace sample.Tests
     {
       using (loopForm form = Shown())
       {
-        form.caram.xangle = 0.5;
-        float step = (float)form.offestd, cos = (float)Math.Cos(0.5) * step, sin = (float)Math.Sin(0.5) * step;
+        form.camera.xangle = 0.5;
+        float step = (float)form.moveStep, cos = (float)Math.Cos(0.5) * step, sin = (float)Math.Sin(0.5) * step;
         var moves = new[]
         {
           Tuple.Create(Keys.E, new Vector3(cos, 0f, sin)),
@@ -106,9 +106,9 @@ namespace sample.Tests
         };
         foreach (var move in moves)
         {
-          Vector3 before = form.caram.Origin;
+          Vector3 before = form.camera.Origin;
           Key(form, move.Item1);
-          RuleTests.Near(move.Item2, form.caram.Origin - before);
+          RuleTests.Near(move.Item2, form.camera.Origin - before);
         }
       }
     }
@@ -118,17 +118,17 @@ namespace sample.Tests
     {
       using (loopForm form = Shown())
       {
-        double x = form.caram.xangle, y = form.caram.yangle, turn = form.offest * 0.1;
+        double x = form.camera.xangle, y = form.camera.yangle, turn = form.rotateStep * 0.1;
         Mouse(form, MouseButtons.Right, 10, 10);
-        Assert.Equal(x, form.caram.xangle);
+        Assert.Equal(x, form.camera.xangle);
         Mouse(form, MouseButtons.Right, 30, 15);
-        Assert.Equal(x + 20 * turn, form.caram.xangle, 5);
-        Assert.Equal(y - 5 * turn, form.caram.yangle, 5);
+        Assert.Equal(x + 20 * turn, form.camera.xangle, 5);
+        Assert.Equal(y - 5 * turn, form.camera.yangle, 5);
         Mouse(form, MouseButtons.Left, 100, 100);
         Mouse(form, MouseButtons.None, 90, 100);
-        Assert.Equal(x + 20 * turn, form.caram.xangle, 5);
+        Assert.Equal(x + 20 * turn, form.camera.xangle, 5);
         Mouse(form, MouseButtons.Right, 100, 100);
-        Assert.Equal(x + 30 * turn, form.caram.xangle, 5);
+        Assert.Equal(x + 30 * turn, form.camera.xangle, 5);
       }
     }
 
@@ -137,13 +137,13 @@ namespace sample.Tests
     {
       using (loopForm form = Shown())
       {
-        double heading = form.caram.xangle;
+        double heading = form.camera.xangle;
         Paint(form);
         Assert.False(form.sphereHead.IsCreate);
         Key(form, Keys.V);
-        Assert.True(form.caram.bThree);
-        Assert.Equal(heading + Math.PI, form.caram.xangle, 10);
-        Assert.Equal(form.caram.Origin, form.caram.Target);
+        Assert.True(form.camera.bThree);
+        Assert.Equal(heading + Math.PI, form.camera.xangle, 10);
+        Assert.Equal(form.camera.Origin, form.camera.Target);
         Paint(form);
         Assert.True(form.sphereHead.IsCreate);
         Assert.True(form.cubePeople.IsCreate);
@@ -156,15 +156,15 @@ namespace sample.Tests
     {
       using (loopForm form = Shown())
       {
-        double length = form.caram.Length;
+        double length = form.camera.Length;
         Key(form, Keys.Add);
-        Assert.Equal(length + 0.1, form.caram.Length, 10);
+        Assert.Equal(length + 0.1, form.camera.Length, 10);
         Key(form, Keys.Subtract);
         Key(form, Keys.Subtract);
-        Assert.Equal(length - 0.1, form.caram.Length, 10);
-        form.caram.Length = 0.05;
+        Assert.Equal(length - 0.1, form.camera.Length, 10);
+        form.camera.Length = 0.05;
         Key(form, Keys.Subtract);
-        Assert.Equal(0.1, form.caram.Length, 10);
+        Assert.Equal(0.1, form.camera.Length, 10);
       }
     }
 

@@ -58,12 +58,12 @@ namespace sample.Tests
     {
       Shape.Camera camera = new Shape.Camera();
       camera.xangle = 0.0;
-      camera.Transelt(1.0, 0.0, 2.0);
+      camera.Translate(1.0, 0.0, 2.0);
       Near(new Vector3(2f, 0f, -1f), camera.Origin);
       camera.Rotate(0.0, 0.2);
       Assert.Equal(0.2, camera.YAngle, 10);
       camera.bThree = true;
-      camera.Transelt(1.0, 0.5, 2.0);
+      camera.Translate(1.0, 0.5, 2.0);
       Near(new Vector3(0f, 0.5f, 0f), camera.Origin);
       camera.Rotate(0.3, 0.2);
       Assert.Equal(0.0, camera.YAngle, 10);
