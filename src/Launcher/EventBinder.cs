@@ -91,16 +91,16 @@ namespace Launcher
     }
 
     [Serializable]
-    internal class ResizeArgsInvoker : FSharpFunc<EventArgs, Unit>
+    internal class ResizeInvoker : FSharpFunc<EventArgs, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public sample.loopForm objectArg;
+      public sample.loopForm Owner;
 
-      internal ResizeArgsInvoker(sample.loopForm objectArg) => this.objectArg = objectArg;
+      internal ResizeInvoker(sample.loopForm owner) => this.Owner = owner;
 
-      public override Unit Invoke(EventArgs arg00)
+      public override Unit Invoke(EventArgs e)
       {
-        this.objectArg.resize(arg00);
+        this.Owner.resize(e);
         return null;
       }
     }
@@ -164,13 +164,13 @@ namespace Launcher
     internal class PaintInvoker : FSharpFunc<PaintEventArgs, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public sample.loopForm objectArg;
+      public sample.loopForm Owner;
 
-      internal PaintInvoker(sample.loopForm objectArg) => this.objectArg = objectArg;
+      internal PaintInvoker(sample.loopForm owner) => this.Owner = owner;
 
-      public override Unit Invoke(PaintEventArgs arg00)
+      public override Unit Invoke(PaintEventArgs e)
       {
-        this.objectArg.paint(arg00);
+        this.Owner.paint(e);
         return null;
       }
     }
@@ -233,13 +233,13 @@ namespace Launcher
     internal class KeyDownInvoker : FSharpFunc<KeyEventArgs, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public sample.loopForm objectArg;
+      public sample.loopForm Owner;
 
-      internal KeyDownInvoker(sample.loopForm objectArg) => this.objectArg = objectArg;
+      internal KeyDownInvoker(sample.loopForm owner) => this.Owner = owner;
 
-      public override Unit Invoke(KeyEventArgs arg00)
+      public override Unit Invoke(KeyEventArgs e)
       {
-        this.objectArg.KeyDown(arg00);
+        this.Owner.keyDown(e);
         return null;
       }
     }
@@ -296,16 +296,16 @@ namespace Launcher
     }
 
     [Serializable]
-    internal class MouseDownInvoker : FSharpFunc<MouseEventArgs, Unit>
+    internal class MouseMoveInvoker : FSharpFunc<MouseEventArgs, Unit>
     {
       [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-      public sample.loopForm objectArg;
+      public sample.loopForm Owner;
 
-      internal MouseDownInvoker(sample.loopForm objectArg) => this.objectArg = objectArg;
+      internal MouseMoveInvoker(sample.loopForm owner) => this.Owner = owner;
 
-      public override Unit Invoke(MouseEventArgs arg00)
+      public override Unit Invoke(MouseEventArgs e)
       {
-        this.objectArg.MouseDownv(arg00);
+        this.Owner.mouseMove(e);
         return null;
       }
     }
@@ -368,9 +368,9 @@ namespace Launcher
 
       internal IdleInvoker(sample.loopForm owner) => this.Owner = owner;
 
-      public override Unit Invoke(EventArgs arg00)
+      public override Unit Invoke(EventArgs e)
       {
-        this.Owner.AIdle(arg00);
+        this.Owner.idle(e);
         return null;
       }
     }

@@ -120,10 +120,10 @@ namespace sample
 			// GLControl holds back a resize until its context exists and raises it then, so binding
 			// Resize before the control is docked puts the projection in force before the first
 			// frame.
-			CommonExtensions.AddToObservable<EventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new EventBinder.AddResizeHandler(this.glControl), new EventBinder.RemoveResizeHandler(this.glControl), new EventBinder.ResizeHandlerFactory()), new EventBinder.ResizeArgsInvoker(this));
+			CommonExtensions.AddToObservable<EventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new EventBinder.AddResizeHandler(this.glControl), new EventBinder.RemoveResizeHandler(this.glControl), new EventBinder.ResizeHandlerFactory()), new EventBinder.ResizeInvoker(this));
 			CommonExtensions.AddToObservable<PaintEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<PaintEventHandler, PaintEventArgs>(new EventBinder.AddPaintHandler(this.glControl), new EventBinder.RemovePaintHandler(this.glControl), new EventBinder.PaintHandlerFactory()), new EventBinder.PaintInvoker(this));
 			CommonExtensions.AddToObservable<KeyEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<KeyEventHandler, KeyEventArgs>(new EventBinder.AddKeyDownHandler(this.glControl), new EventBinder.RemoveKeyDownHandler(this.glControl), new EventBinder.KeyHandlerFactory()), new EventBinder.KeyDownInvoker(this));
-			CommonExtensions.AddToObservable<MouseEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseEventHandler, MouseEventArgs>(new EventBinder.AddMouseMoveHandler(this.glControl), new EventBinder.RemoveMouseMoveHandler(this.glControl), new EventBinder.MouseHandlerFactory()), new EventBinder.MouseDownInvoker(this));
+			CommonExtensions.AddToObservable<MouseEventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<MouseEventHandler, MouseEventArgs>(new EventBinder.AddMouseMoveHandler(this.glControl), new EventBinder.RemoveMouseMoveHandler(this.glControl), new EventBinder.MouseHandlerFactory()), new EventBinder.MouseMoveInvoker(this));
 			this.glControl.Dock = DockStyle.Fill;
 			this.Controls.Add(this.glControl);
 			this.camera = new Shape.Camera();
@@ -181,7 +181,7 @@ namespace sample
 		/// </summary>
 		protected override void OnLoad(EventArgs e)
 		{
-			// Hooks the application idle event so AIdle can keep rendering continuously rather
+			// Hooks the application idle event so idle can keep rendering continuously rather
 			// than only on paint.
 			CommonExtensions.AddToObservable<EventArgs>(Microsoft.FSharp.Core.CompilerServices.RuntimeHelpers.CreateEvent<EventHandler, EventArgs>(new EventBinder.AddIdleHandler(), new EventBinder.RemoveIdleHandler(), new EventBinder.EventHandlerFactory()), new EventBinder.IdleInvoker(this));
 			GL.ClearColor(Color.MidnightBlue);
@@ -244,7 +244,7 @@ namespace sample
 		{
 			this.Render.Invoke(null);
 		}
-		public void AIdle(EventArgs e)
+		public void idle(EventArgs e)
 		{
 			// Renders repeatedly while no window messages are waiting, returning as soon as input
 			// arrives so the UI stays responsive.
@@ -253,7 +253,7 @@ namespace sample
 				this.Render.Invoke(null);
 			}
 		}
-		public void MouseDownv(MouseEventArgs e)
+		public void mouseMove(MouseEventArgs e)
 		{
 			if (e.Button == System.Windows.Forms.MouseButtons.Right)
 			{
@@ -277,7 +277,7 @@ namespace sample
 			// delta is measured from here.
 			this.oldMouseLocation = new OpenTK.Vector2((float)e.X, (float)e.Y);
 		}
-		public void KeyDown(KeyEventArgs e)
+		public void keyDown(KeyEventArgs e)
 		{
 			System.Windows.Forms.Keys keyCode = e.KeyCode;
 			switch (keyCode)
