@@ -306,7 +306,7 @@ namespace sample
 				// Adding pi turns the view around so the third-person camera faces the figure from
 				// behind when toggled.
 				this.camera.xangle += Math.PI;
-				this.camera.bThree = !this.camera.bThree;
+				this.camera.thirdPerson = !this.camera.thirdPerson;
 				return;
 			case System.Windows.Forms.Keys.Add:
 				// Zoom changes by 0.1 per key press; no bound is applied here, so any limit lies
@@ -349,7 +349,7 @@ namespace sample
 				GL.LoadMatrix(ref lookAt);
 				// The figure is drawn only in third-person mode, under its own pushed matrix so
 				// its translate and rotate do not move the rooms.
-				if (this.camera.bThree)
+				if (this.camera.thirdPerson)
 				{
 					GL.PushMatrix();
 					GL.Translate(this.camera.People);
@@ -534,7 +534,7 @@ namespace sample
 					new Tuple<int, int, bool>(5, this.texs[0], true)
 				});
 				// The ceiling layer is the same room cubes raised 3 units, drawing face 3 with the
-				// bAll flag set.
+				// stretch flag set.
 				GL.PushMatrix();
 				GL.Translate(0f, 3f, 0f);
 				this.DrawCube(this.cubeEnter, 0f, 0f, 0f, 3, this.texs[0], FSharpOption<bool>.Some(true));
@@ -554,13 +554,13 @@ namespace sample
 				return new EventBinder.UnitCallback();
 			}
 		}
-		public void DrawCube(Shape.Cube cube, float x, float y, float z, int index, int id, [OptionalArgument] FSharpOption<bool> bAll)
+		public void DrawCube(Shape.Cube cube, float x, float y, float z, int index, int id, [OptionalArgument] FSharpOption<bool> stretch)
 		{
-			// A missing bAll means false.
-			bool all = Operators.DefaultArg<bool>(bAll, false);
+			// A missing stretch means false.
+			bool stretchFace = Operators.DefaultArg<bool>(stretch, false);
 			GL.PushMatrix();
 			GL.Translate(x, y, z);
-			cube.DrawTexTure(index, id, FSharpOption<bool>.Some(all));
+			cube.DrawTexTure(index, id, FSharpOption<bool>.Some(stretchFace));
 			GL.PopMatrix();
 		}
 		public void DrawCube(Shape.Cube cube, float x, float y, float z, Tuple<int, int, bool>[] its)

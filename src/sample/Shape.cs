@@ -125,7 +125,7 @@ public static partial class Shape
         this.indexBufferId = value;
       }
     }
-    public int TriangelCount
+    public int IndexCount
     {
       get
       {
@@ -438,12 +438,12 @@ public static partial class Shape
       this.DrawTexTure(ArrayModule.Initialize<Tuple<int, int, bool>>(6, FSharpFunc<int, Tuple<int, int, bool>>.FromConverter(face => new Tuple<int, int, bool>(face, 0, false))));
     }
     /// <summary>
-    /// An absent bAll counts as false.
+    /// An absent stretch counts as false.
     /// </summary>
-    public void DrawTexTure(int index, int texId, [OptionalArgument] FSharpOption<bool> bAll)
+    public void DrawTexTure(int index, int texId, [OptionalArgument] FSharpOption<bool> stretch)
     {
-      bool bAll2 = (bAll != null) ? bAll.Value : false;
-      this.DrawTexTure(ArrayModule.Create<Tuple<int, int, bool>>(1, new Tuple<int, int, bool>(index, texId, bAll2)));
+      bool stretchFace = (stretch != null) ? stretch.Value : false;
+      this.DrawTexTure(ArrayModule.Create<Tuple<int, int, bool>>(1, new Tuple<int, int, bool>(index, texId, stretchFace)));
     }
     public void DrawTexTure(Tuple<int, int, bool>[] its)
     {
@@ -512,7 +512,7 @@ public static partial class Shape
 			});
       GL.PopMatrix();
     }
-    public void DrawTexTure(Tuple<int, int, bool> ts, Vector3 vector, int[] indexs)
+    public void DrawTexTure(Tuple<int, int, bool> ts, Vector3 vector, int[] indices)
     {
       int textureId = ts.Item2;
       int faceIndex = ts.Item1;
@@ -535,7 +535,7 @@ public static partial class Shape
       GL.Disable(EnableCap.TextureGenR);
       GL.Disable(EnableCap.TextureGenQ);
     }
-    public void GenTexture(Vector3 vector, bool ball)
+    public void GenTexture(Vector3 vector, bool stretch)
     {
       GL.Enable(EnableCap.TextureGenS);
       GL.Enable(EnableCap.TextureGenT);
@@ -559,7 +559,7 @@ public static partial class Shape
       // With stretching, s = x / edge + 0.5. For a face spanning x from -1 to 1 the edge is 2 and
       // s runs from 0 to 1, so one texture copy covers the face. Without stretching the texture
       // repeats every unit.
-      if (ball)
+      if (stretch)
       {
         offset = 0.5f;
       }
@@ -567,7 +567,7 @@ public static partial class Shape
       // vector keeps the default planes S = x, T = y.
       if (vector == Vector3.UnitY || vector == -Vector3.UnitY)
       {
-        if (ball)
+        if (stretch)
         {
           // These lengths rely on the corner order: vertices 0 to 1 runs along X, 0 to 3 along Y
           // and 0 to 4 along Z.
@@ -589,7 +589,7 @@ public static partial class Shape
       }
       if (vector == Vector3.UnitZ || vector == -Vector3.UnitZ)
       {
-        if (ball)
+        if (stretch)
         {
           scaleS = 1f / (this.vertices[0] - this.vertices[1]).Length;
           scaleT = 1f / (this.vertices[0] - this.vertices[3]).Length;
@@ -609,7 +609,7 @@ public static partial class Shape
       }
       if (vector == Vector3.UnitX || vector == -Vector3.UnitX)
       {
-        if (ball)
+        if (stretch)
         {
           scaleS = 1f / (this.vertices[0] - this.vertices[4]).Length;
           scaleT = 1f / (this.vertices[0] - this.vertices[3]).Length;
@@ -659,7 +659,7 @@ public static partial class Shape
     internal double length;
     internal double yangle;
     internal double xangle;
-    internal bool bThree;
+    internal bool thirdPerson;
     /// <summary>
     /// Starts at the world origin in first person, level and facing +Z (xangle π/2), with the
     /// third-person eye one unit from the figure.
@@ -670,13 +670,13 @@ public static partial class Shape
       this.length = 1.0;
       this.yangle = 0.0;
       this.xangle = Math.PI / 2.0;
-      this.bThree = false;
+      this.thirdPerson = false;
     }
-    public bool IsThree
+    public bool IsThirdPerson
     {
       get
       {
-        return this.bThree;
+        return this.thirdPerson;
       }
       set
       {
@@ -684,7 +684,7 @@ public static partial class Shape
         // third person the eye then sits behind the origin and the view keeps facing the same way.
         // This bypasses the XAngle wrap, so xangle may exceed 2π until the next Rotate.
         this.xangle += Math.PI;
-        this.bThree = value;
+        this.thirdPerson = value;
       }
     }
     /// <summary>
@@ -696,7 +696,7 @@ public static partial class Shape
       get
       {
         Vector3 result = this.Origin;
-        if (this.bThree)
+        if (this.thirdPerson)
         {
           result = this.Direction;
         }
@@ -712,7 +712,7 @@ public static partial class Shape
       get
       {
         Vector3 result = this.Origin;
-        if (!this.bThree)
+        if (!this.thirdPerson)
         {
           result = this.Direction;
         }
@@ -724,7 +724,7 @@ public static partial class Shape
       get
       {
         Vector3 result = this.Direction;
-        if (this.bThree)
+        if (this.thirdPerson)
         {
           result = this.Origin;
         }
@@ -819,7 +819,7 @@ public static partial class Shape
         // In first person the look point is always one unit from the origin, whatever Length
         // holds.
         double distance = 1.0;
-        if (this.bThree)
+        if (this.thirdPerson)
         {
           distance = this.length;
         }
@@ -839,7 +839,7 @@ public static partial class Shape
       double dz = z * sinX - x * cosX;
       // In third person the heading is turned by π, so negating the offsets keeps z moving the way
       // the view faces.
-      if (this.bThree)
+      if (this.thirdPerson)
       {
         dx = -dx;
         dz = -dz;
@@ -863,7 +863,7 @@ public static partial class Shape
       double deltaY = y;
       // Vertical input is mirrored in third person, where the eye looks back at the origin, so the
       // same input tilts the view the same way in both modes.
-      if (this.bThree)
+      if (this.thirdPerson)
       {
         deltaY = -y;
       }

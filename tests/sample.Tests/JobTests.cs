@@ -141,7 +141,7 @@ namespace sample.Tests
         Paint(form);
         Assert.False(form.sphereHead.IsCreate);
         Key(form, Keys.V);
-        Assert.True(form.camera.bThree);
+        Assert.True(form.camera.thirdPerson);
         Assert.Equal(heading + Math.PI, form.camera.xangle, 10);
         Assert.Equal(form.camera.Origin, form.camera.Target);
         Paint(form);

@@ -45,7 +45,7 @@ namespace sample.Tests
       Near(camera.Origin, camera.Eye);
       Near(ahead, camera.Target);
       Near(ahead, camera.People);
-      camera.bThree = true;
+      camera.thirdPerson = true;
       Near(new Vector3(3f, 2f, 3f), camera.Eye);
       Near(camera.Origin, camera.Target);
       Near(camera.Origin, camera.People);
@@ -62,7 +62,7 @@ namespace sample.Tests
       Near(new Vector3(2f, 0f, -1f), camera.Origin);
       camera.Rotate(0.0, 0.2);
       Assert.Equal(0.2, camera.YAngle, 10);
-      camera.bThree = true;
+      camera.thirdPerson = true;
       camera.Translate(1.0, 0.5, 2.0);
       Near(new Vector3(0f, 0.5f, 0f), camera.Origin);
       camera.Rotate(0.3, 0.2);
