@@ -24,7 +24,7 @@ namespace Launcher
     {
       // Blocks until the form closes; the message loop it runs is also what raises
       // Application.Idle.
-      Application.Run((Form) new sample.loopForm());
+      Application.Run(new sample.loopForm());
     }
 
     [Serializable]
@@ -37,7 +37,7 @@ namespace Launcher
 
       public override Unit Invoke(EventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).Resize += eventDelegate;
+        this.eventTarget.Resize += eventDelegate;
         // F# represents its unit value as null at runtime, so returning null here is the only
         // value a Unit-typed caller can expect; every Invoke below follows the same rule.
         return null;
@@ -54,7 +54,7 @@ namespace Launcher
 
       public override Unit Invoke(EventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).Resize -= eventDelegate;
+        this.eventTarget.Resize -= eventDelegate;
         return null;
       }
     }
@@ -115,7 +115,7 @@ namespace Launcher
 
       public override Unit Invoke(PaintEventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).Paint += eventDelegate;
+        this.eventTarget.Paint += eventDelegate;
         return null;
       }
     }
@@ -130,7 +130,7 @@ namespace Launcher
 
       public override Unit Invoke(PaintEventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).Paint -= eventDelegate;
+        this.eventTarget.Paint -= eventDelegate;
         return null;
       }
     }
@@ -185,7 +185,7 @@ namespace Launcher
 
       public override Unit Invoke(KeyEventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).KeyDown += eventDelegate;
+        this.eventTarget.KeyDown += eventDelegate;
         return null;
       }
     }
@@ -200,7 +200,7 @@ namespace Launcher
 
       public override Unit Invoke(KeyEventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).KeyDown -= eventDelegate;
+        this.eventTarget.KeyDown -= eventDelegate;
         return null;
       }
     }
@@ -254,7 +254,7 @@ namespace Launcher
 
       public override Unit Invoke(MouseEventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).MouseMove += eventDelegate;
+        this.eventTarget.MouseMove += eventDelegate;
         return null;
       }
     }
@@ -269,7 +269,7 @@ namespace Launcher
 
       public override Unit Invoke(MouseEventHandler eventDelegate)
       {
-        ((Control) this.eventTarget).MouseMove -= eventDelegate;
+        this.eventTarget.MouseMove -= eventDelegate;
         return null;
       }
     }

@@ -261,26 +261,25 @@ namespace sample
 				// only records the position instead of rotating by a jump.
 				if (!(this.oldMouseLocation != OpenTK.Vector2.Zero))
 				{
-					this.oldMouseLocation = new OpenTK.Vector2((float)e.X, (float)e.Y);
+					this.oldMouseLocation = new OpenTK.Vector2(e.X, e.Y);
 				}
 				else
 				{
 					// Rotation scales the pixel delta by rotateStep and 0.1; for example, a 20-pixel
 					// move with rotateStep 1 turns the camera by 2 units.
-					float dx = ((float)e.X - this.oldMouseLocation.X) * this.rotateStep * 0.1f;
+					float dx = (e.X - this.oldMouseLocation.X) * this.rotateStep * 0.1f;
 					// Y is negated so dragging the mouse up tilts the view up.
-					float y = ((float)e.Y - this.oldMouseLocation.Y) * this.rotateStep * -0.1f;
+					float y = (e.Y - this.oldMouseLocation.Y) * this.rotateStep * -0.1f;
 					this.camera.Rotate(dx, y);
 				}
 			}
 			// Always records the latest position, even for other buttons, so the next right-button
 			// delta is measured from here.
-			this.oldMouseLocation = new OpenTK.Vector2((float)e.X, (float)e.Y);
+			this.oldMouseLocation = new OpenTK.Vector2(e.X, e.Y);
 		}
 		public void keyDown(KeyEventArgs e)
 		{
-			System.Windows.Forms.Keys keyCode = e.KeyCode;
-			switch (keyCode)
+			switch (e.KeyCode)
 			{
 			case System.Windows.Forms.Keys.Space:
 				if (e.Shift)
@@ -374,7 +373,7 @@ namespace sample
 					// matrix is popped.
 					GL.PushMatrix();
 					GL.Translate(0.1f, 0.15f, 0f);
-					((Shape.Drawable)this.sphereHead).Draw();
+					this.sphereHead.Draw();
 					GL.PopMatrix();
 					GL.PopMatrix();
 				}
@@ -587,7 +586,7 @@ namespace sample
 			GL.PushMatrix();
 			cube.Index = ind;
 			GL.Translate(pos);
-			((Shape.Drawable)cube).Draw();
+			cube.Draw();
 			GL.PopMatrix();
 		}
 	}

@@ -23,16 +23,14 @@ public static partial class Shape
     // %A prints any value in F# structured format, one line per call.
     PrintfFormat<FSharpFunc<T, Unit>, TextWriter, Unit, Unit> format = new PrintfFormat<FSharpFunc<T, Unit>, TextWriter, Unit, Unit, T>("%A");
     PrintfModule.PrintFormatLineToTextWriter<FSharpFunc<T, Unit>>(Console.Out, format).Invoke(array);
-    return;
   }
   internal static Tuple<int, int, bool> FindTupleByIndex(Tuple<int, int, bool>[] its, int index)
   {
-    FSharpOption<Tuple<int, int, bool>> found = ArrayModule.TryFind<Tuple<int, int, bool>>((FSharpFunc<Tuple<int, int, bool>, bool>) new IndexMatcher(index), its);
+    FSharpOption<Tuple<int, int, bool>> found = ArrayModule.TryFind<Tuple<int, int, bool>>(new IndexMatcher(index), its);
     if (found == null)
     {
       // A missing entry yields (0, 0, false): face slot 0, no texture, no stretching.
-      Tuple<int, int, bool> emptyEntry = new Tuple<int, int, bool>(0, 0, false);
-      return emptyEntry;
+      return new Tuple<int, int, bool>(0, 0, false);
     }
     return found.Value;
   }
@@ -195,11 +193,7 @@ public static partial class Shape
     }
     public override void Init()
     {
-      int vertexCount = 6;
-      Shape.Vertex[] array;
-      Shape.Vertex value;
-      value = default(Shape.Vertex);
-      array = ArrayModule.Create<Shape.Vertex>(vertexCount, value);
+      Shape.Vertex[] array = ArrayModule.Create<Shape.Vertex>(6, default(Shape.Vertex));
       // The six vertices of an octahedron on the sphere, one per axis direction. Texture
       // coordinates start at zero.
       array[0] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitX, Vector3.UnitX * this.radius);
@@ -290,11 +284,7 @@ public static partial class Shape
     }
     public Tuple<Shape.Vertex[], int[]> Subdivide(Shape.Vertex v1, Shape.Vertex v2, Shape.Vertex v3)
     {
-      int vertexCount = 6;
-      Shape.Vertex[] array;
-      Shape.Vertex value;
-      value = default(Shape.Vertex);
-      array = ArrayModule.Create<Shape.Vertex>(vertexCount, value);
+      Shape.Vertex[] array = ArrayModule.Create<Shape.Vertex>(6, default(Shape.Vertex));
       // Layout: corners at 0, 3 and 5, edge midpoints at 1 (v1-v2), 4 (v2-v3) and 2 (v3-v1).
       array[0] = v1;
       array[1] = this.GetMidValue(v1, v2);
