@@ -21,19 +21,19 @@ namespace sample
 		{
 			int res = 0;
 			GL.GenTextures(1, out res);
-			var data = new Bitmap(path);
+			var bitmap = new Bitmap(path);
 			GL.BindTexture(TextureTarget.Texture2D, res);
 			// LockBits as Format32bppArgb puts the pixels in memory as B,G,R,A bytes on
 			// little-endian Windows, which is why the upload below names Bgra as the source
 			// format; changing either side alone swaps red and blue.
-			var data2 = data.LockBits(new Rectangle(0, 0, data.Width, data.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			var bits = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			// No mipmaps are uploaded, so the min filter must stay Linear; a mipmap min filter
 			// would leave the texture incomplete and it would sample as blank.
-			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, data2.Width, data2.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, data2.Scan0);
+			GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, bits.Width, bits.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, bits.Scan0);
 			// The pixel data is only read by TexImage2D while the bits are locked; Scan0 must not
 			// be used after this unlock.
-			data.UnlockBits(data2);
-			data.Dispose();
+			bitmap.UnlockBits(bits);
+			bitmap.Dispose();
 			// Filter settings apply to the texture bound just above, so they must come after the
 			// BindTexture call.
 			GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
@@ -52,12 +52,12 @@ namespace sample
 			for (int i = 0; i < path.Length; i++)
 			{
 				GL.GenTextures(1, out array[i]);
-				var data = new Bitmap(path[i]);
+				var bitmap = new Bitmap(path[i]);
 				GL.BindTexture(TextureTarget.Texture2D, array[i]);
-				var data2 = data.LockBits(new Rectangle(0, 0, data.Width, data.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
-				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, data2.Width, data2.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, data2.Scan0);
-				data.UnlockBits(data2);
-				data.Dispose();
+				var bits = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+				GL.TexImage2D(TextureTarget.Texture2D, 0, PixelInternalFormat.Rgba, bits.Width, bits.Height, 0, OpenTK.Graphics.OpenGL.PixelFormat.Bgra, PixelType.UnsignedByte, bits.Scan0);
+				bitmap.UnlockBits(bits);
+				bitmap.Dispose();
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMinFilter, (int)TextureMinFilter.Linear);
 				GL.TexParameter(TextureTarget.Texture2D, TextureParameterName.TextureMagFilter, (int)TextureMagFilter.Linear);
 			}

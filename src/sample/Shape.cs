@@ -193,17 +193,17 @@ public static partial class Shape
     }
     public override void Init()
     {
-      Shape.Vertex[] array = ArrayModule.Create<Shape.Vertex>(6, default(Shape.Vertex));
+      Shape.Vertex[] corners = ArrayModule.Create<Shape.Vertex>(6, default(Shape.Vertex));
       // The six vertices of an octahedron on the sphere, one per axis direction. Texture
       // coordinates start at zero.
-      array[0] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitX, Vector3.UnitX * this.radius);
-      array[1] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitY, Vector3.UnitY * this.radius);
-      array[2] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitZ, Vector3.UnitZ * this.radius);
-      array[3] = new Shape.Vertex(new Vector2(0f, 0f), -Vector3.UnitX, -Vector3.UnitX * this.radius);
-      array[4] = new Shape.Vertex(new Vector2(0f, 0f), -Vector3.UnitY, -Vector3.UnitY * this.radius);
-      array[5] = new Shape.Vertex(new Vector2(0f, 0f), -Vector3.UnitZ, -Vector3.UnitZ * this.radius);
+      corners[0] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitX, Vector3.UnitX * this.radius);
+      corners[1] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitY, Vector3.UnitY * this.radius);
+      corners[2] = new Shape.Vertex(new Vector2(0f, 0f), Vector3.UnitZ, Vector3.UnitZ * this.radius);
+      corners[3] = new Shape.Vertex(new Vector2(0f, 0f), -Vector3.UnitX, -Vector3.UnitX * this.radius);
+      corners[4] = new Shape.Vertex(new Vector2(0f, 0f), -Vector3.UnitY, -Vector3.UnitY * this.radius);
+      corners[5] = new Shape.Vertex(new Vector2(0f, 0f), -Vector3.UnitZ, -Vector3.UnitZ * this.radius);
       // Eight faces, three indices each, all wound counter-clockwise seen from outside.
-      int[] array2 = new int[]{
+      int[] faces = new int[]{
 				1,
 				2,
 				0,
@@ -229,7 +229,7 @@ public static partial class Shape
 				5,
 				3
 			};
-      Tuple<Shape.Vertex[], int[]> subdivided = this.Sub(array, array2);
+      Tuple<Shape.Vertex[], int[]> subdivided = this.Sub(corners, faces);
       Shape.Vertex[] vertices = subdivided.Item1;
       int[] indices = subdivided.Item2;
       int vertexBuffer;
@@ -284,14 +284,14 @@ public static partial class Shape
     }
     public Tuple<Shape.Vertex[], int[]> Subdivide(Shape.Vertex v1, Shape.Vertex v2, Shape.Vertex v3)
     {
-      Shape.Vertex[] array = ArrayModule.Create<Shape.Vertex>(6, default(Shape.Vertex));
+      Shape.Vertex[] vertices = ArrayModule.Create<Shape.Vertex>(6, default(Shape.Vertex));
       // Layout: corners at 0, 3 and 5, edge midpoints at 1 (v1-v2), 4 (v2-v3) and 2 (v3-v1).
-      array[0] = v1;
-      array[1] = this.GetMidValue(v1, v2);
-      array[2] = this.GetMidValue(v3, v1);
-      array[3] = v2;
-      array[4] = this.GetMidValue(v2, v3);
-      array[5] = v3;
+      vertices[0] = v1;
+      vertices[1] = this.GetMidValue(v1, v2);
+      vertices[2] = this.GetMidValue(v3, v1);
+      vertices[3] = v2;
+      vertices[4] = this.GetMidValue(v2, v3);
+      vertices[5] = v3;
       // Four triangles: three corner triangles and the middle one. Each keeps the winding of (v1,
       // v2, v3).
       int[] indices = ArrayModule.Create<int>(12, 0);
@@ -307,7 +307,7 @@ public static partial class Shape
       indices[9] = 2;
       indices[10] = 4;
       indices[11] = 5;
-      return new Tuple<Shape.Vertex[], int[]>(array, indices);
+      return new Tuple<Shape.Vertex[], int[]>(vertices, indices);
     }
   }
   [Serializable]
