@@ -89,13 +89,8 @@ public static partial class Shape
       return LanguagePrimitives.IntrinsicFunctions.TypeTestGeneric<Shape.Vertex>(obj) && this.Equals((Shape.Vertex) obj);
     }
   }
-  [CompilationMapping(SourceConstructFlags.ObjectType)]
-  public interface Drawable
-  {
-    void Draw();
-  }
   [Serializable, AbstractClass, CompilationMapping(SourceConstructFlags.ObjectType)]
-  public abstract class Primitive : Shape.Drawable
+  public abstract class Primitive
   {
     internal bool bCreate;
     internal int vertexBufferId;
