@@ -203,8 +203,8 @@ namespace sample
 				0.3f,
 				1f
 			});
-			// Separate specular colour: highlights are added after
-			// texturing instead of being tinted by the texture.
+			// Separate specular colour: highlights are added after texturing instead of being tinted
+			// by the texture.
 			GL.LightModel(LightModelParameter.LightModelColorControl, (int)LightModelColorControl.SeparateSpecularColor);
 			// A w of 0 makes light0 directional; the lights below use w = 1 and so are positional
 			// points at (0.5, 3, 0.5).
